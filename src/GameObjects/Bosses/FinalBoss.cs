@@ -15,10 +15,8 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using WP7Harj02.AppStates;
 using WP7Harj02.GameObjects;
 using WP7Harj02.GameObjects.Enemies;
-using WP7Harj02.GameObjects.Tiles;
 using WP7Harj02.Screens;
 using GameStateManagement;
 
