@@ -1146,7 +1146,7 @@ namespace WP7Harj02.Screens
                     Tile.sStateChanged = false;
                 }
 
-                // During a charge the frame is set from the timer as (STimer[i] - SIntervals[i,2])
+                // During a charge the frame is set from the timer as (SIntervals[i,2] - STimer[i])
                 // / (SIntervals[i,2] - SIntervals[i,1]); the denominator is the gap between the
                 // slot's second and third interval values. Other states play their animation
                 // normally.
@@ -1156,7 +1156,7 @@ namespace WP7Harj02.Screens
                     {
                         if (staticTrapAnim[i].GetAnimationName() == "Charge")
                         {
-                            float frame = ((Tile.STimer[i] - Tile.SIntervals[i, 2] - 0.0f) /
+                            float frame = ((Tile.SIntervals[i, 2] - Tile.STimer[i] - 0.0f) /
                                 (Tile.SIntervals[i, 2] - Tile.SIntervals[i, 1] - 0.0f));
 
                             staticTrapAnim[i].SetFrame(frame);
