@@ -124,7 +124,7 @@ namespace WP7Harj02
             ContinueAnimation();
         }
 
-        public void StartAnimation(string _animation, bool keepFrame, bool _onlyOnce, bool _reverse)
+        public void StartAnimation(string _animation, bool keepFrame, bool _onlyOnce, bool _reverse = false)
         {
             int found = sprite.GetAnimation(_animation);
             // An unknown name leaves the controller completely unchanged, including its play mode.

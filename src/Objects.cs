@@ -23,6 +23,11 @@ namespace WP7Harj02
     class Objects
     {
         /// <summary>
+        /// Names for the enemyObjects indices that other classes use.
+        /// </summary>
+        public enum EnemyTypes { GUARD = 3 }
+
+        /// <summary>
         /// Indexed up to 5 throughout, so six inner lists must exist before any method here runs;
         /// the draw and collision loops that start at Count - 2 skip the grabber list.
         /// </summary>
@@ -525,7 +530,7 @@ namespace WP7Harj02
             }
         }
 
-        public static void AddNewObject(int type, Vector2 pos, bool dmgSpawn, bool IsSpawn)
+        public static void AddNewObject(int type, Vector2 pos, bool dmgSpawn, bool IsSpawn = false)
         {
             // Guards (type 3) count toward neither counter. Damage spawns add to the live count
             // without using up remSouls.

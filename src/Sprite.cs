@@ -32,9 +32,9 @@ namespace WP7Harj02
         // Constructor, loads all resources and sets up framesList and animationsList
         public Sprite(string animations, ContentManager content, GraphicsDevice graphics)
         {
-            // The definition is read straight from the Content\textures folder by file path,
+            // The definition is read straight from the Content/textures folder by file path,
             // outside the content pipeline.
-            XDocument xdoc = XDocument.Load("Content\\textures\\" + animations + ".xml");
+            XDocument xdoc = XDocument.Load(TitleContainer.OpenStream("Content/textures/" + animations + ".xml"));
 
             // Descendants finds Sheet elements at any depth in the document.
             IEnumerable<XElement> sheets = xdoc.Document.Descendants(XName.Get("Sheet"));

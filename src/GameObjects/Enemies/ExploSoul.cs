@@ -80,7 +80,7 @@ namespace WP7Harj02.GameObjects.Enemies
             radius = 35;
             animController = new AnimController(sprite,30);
             animController.StartAnimation("Move",false,false);
-            FLAP = 150; // Normal speed
+            Speed = 150; // Normal speed
             exploState = ExploState.calm;
             scale = 1;
         }

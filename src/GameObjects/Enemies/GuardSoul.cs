@@ -64,7 +64,7 @@ namespace WP7Harj02.GameObjects.Enemies
             radius = 52.0f;
             scale = 1.0f;
             animController = new AnimController(sprite,30);
-            FLAP = normalSpeed;
+            Speed = normalSpeed;
             guardState = GuardState.calm;
 
             // Player detection distance used in calm and at the end of cooldown, compared against
@@ -110,7 +110,7 @@ namespace WP7Harj02.GameObjects.Enemies
                                 if (-temp.X != 0 || -temp.Y != 0)
                                 {
                                     temp.Normalize();
-                                    rotation = (float)Math.Atan2(-temp.X, -temp.Y);
+                                    g = (float)Math.Atan2(-temp.X, -temp.Y);
                                     // Example: a player 300 units straight to the right gives temp
                                     // (1, 0) after normalizing and velocity (500, 0).
                                     velocity = temp * rageSpeed;
@@ -155,7 +155,7 @@ namespace WP7Harj02.GameObjects.Enemies
                                 {
                                     Timer = 0;
                                     guardState = GuardState.coolDown;
-                                    FLAP = coolDownSpeed;
+                                    Speed = coolDownSpeed;
                                     animController.StartAnimation("Cooldown",false,false);
                                     velocity = Vector2.Zero;
 
@@ -168,7 +168,7 @@ namespace WP7Harj02.GameObjects.Enemies
                                 {
                                     Timer = 0;
                                     guardState = GuardState.coolDown;
-                                    FLAP = coolDownSpeed;
+                                    Speed = coolDownSpeed;
                                     animController.StartAnimation("Cooldown",false,false);
                                     velocity = Vector2.Zero;
                                 }
@@ -180,7 +180,7 @@ namespace WP7Harj02.GameObjects.Enemies
                                 // the rage state.
                                 Timer = 0;
                                 guardState = GuardState.coolDown;
-                                FLAP = coolDownSpeed;
+                                Speed = coolDownSpeed;
                                 animController.StartAnimation("Cooldown",false,false);
                             }
                             break;
@@ -191,7 +191,7 @@ namespace WP7Harj02.GameObjects.Enemies
                             if (coolDownTime <= Timer)
                             {
                                 // A player still in range after cooldown skips calm and starts a
-                                // new wind-up directly; FLAP stays at coolDownSpeed, which equals
+                                // new wind-up directly; Speed stays at coolDownSpeed, which equals
                                 // normalSpeed.
                                 if (Tools.DistanceSquared(pPos, pos, innerRadius))
                                 {
@@ -201,7 +201,7 @@ namespace WP7Harj02.GameObjects.Enemies
                                 else
                                 {
                                     guardState = GuardState.calm;
-                                    FLAP = normalSpeed;
+                                    Speed = normalSpeed;
                                     animController.StartAnimation("Patrol", false, false);
                                 }
                                 Timer = 0;
@@ -226,18 +226,18 @@ namespace WP7Harj02.GameObjects.Enemies
                 {
                     // Atan2 with X first measures the angle from the +Y axis, so 0 means moving
                     // straight down the screen, and the sign follows the X direction.
-                    rotation = (float)Math.Atan2(velocity.X, velocity.Y);
+                    g = (float)Math.Atan2(velocity.X, velocity.Y);
                     // attack sprite direction according rotation
                     animationTemp = "Attack";
                     // Bands by absolute angle: above 112.5 degrees adds North, below 67.5 adds
                     // South, and between 22.5 and 157.5 adds East or West by sign. Example:
                     // velocity (300, -400) gives about 143 degrees and "AttackNorthEast", (500, 0)
                     // gives 90 degrees and "AttackEast", and (0, 500) gives 0 and "AttackSouth".
-                    if (Math.Abs(rotation) > Math.PI / 1.6) { animationTemp += "North"; }
-                    else if (Math.Abs(rotation) < Math.PI * 3 / 8) { animationTemp += "South"; }
-                    if (Math.Abs(rotation) > Math.PI / 8 && Math.Abs(rotation) < Math.PI * 7 / 8)
+                    if (Math.Abs(g) > Math.PI / 1.6) { animationTemp += "North"; }
+                    else if (Math.Abs(g) < Math.PI * 3 / 8) { animationTemp += "South"; }
+                    if (Math.Abs(g) > Math.PI / 8 && Math.Abs(g) < Math.PI * 7 / 8)
                     {
-                        if (rotation > 0) { animationTemp += "East"; }
+                        if (g > 0) { animationTemp += "East"; }
                         else { animationTemp += "West"; }
                     }
                     animController.StartAnimation(animationTemp, true, false);
@@ -246,7 +246,7 @@ namespace WP7Harj02.GameObjects.Enemies
 
                     // The direction lives in the chosen animation, so the image is drawn unrotated
                     // and rotation is cleared afterwards.
-                    rotation = 0.0f;
+                    g = 0.0f;
                 }
                 else
                 {

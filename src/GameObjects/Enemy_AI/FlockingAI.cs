@@ -47,14 +47,14 @@ namespace WP7Harj02.GameObjects.Enemy_AI
                     if (type == 3)
                     {
                         GuardSoul guard = (GuardSoul)Objects.enemyObjects[type][BIndex];
-                        if (guard.guardState != GuardSoul.GuardState.patrol 
+                        if (guard.guardState != GuardSoul.GuardState.calm 
                             && guard.guardState != GuardSoul.GuardState.coolDown)
                             continue;
                     }
                     if (type == 4)
                     {
                         ExploSoul explo = (ExploSoul)Objects.enemyObjects[type][BIndex];
-                        if (explo.exploState != ExploSoul.ExploState.patrol)
+                        if (explo.exploState != ExploSoul.ExploState.calm)
                             continue;
                     }
 
