@@ -1,8 +1,9 @@
 /*
  * Sets up the PC game: a 1280x720 back buffer, a fixed step of 333333 ticks (about 33.3 ms), a
  * screen factory registered as the IScreenFactory service, and a ScreenManager component. The
- * first screens added are the menu background, the logo screen and a fade, in that order. Draw
- * clears to black before the base call draws the components.
+ * first screens added are the menu background and the audio question, which sets music and sounds
+ * and replaces itself with the logo screen and a fade. Draw clears to black before the base call
+ * draws the components.
  */
 using System;
 using System.Linq;
@@ -63,10 +64,8 @@ namespace WP7Harj02
             //Load the Menu background
             screenManager.AddScreen(new MenuBackGround(screenManager), null);
             
-            //Load the Melraren screen ie. the LOGO
-            screenManager.AddScreen(new MelrarenScreen(screenManager), null);
-            //Fade from the logo screen into the first selected screen
-            screenManager.AddScreen(new FadeScreen(screenManager,1.0f,0.1f), null);
+            //Ask about music and sounds; the answer brings the logo screen and its fade
+            screenManager.AddScreen(new MusicQueryScreen(screenManager), null);
         }
 
         protected override void Draw(GameTime gameTime)
