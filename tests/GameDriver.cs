@@ -1,7 +1,8 @@
 // Runs the real MyGame one frame at a time in the test display. MonoGame keeps one graphics
-// device per process, so all tests share one game; Get restarts the stored scores for each test. Keys go in through MonoGame's
-// keyboard, so the ScreenManager reads them as it does in play; a click is handed to the top
-// screen the way the manager would, since the mouse cannot be set from code.
+// device per process, so all tests share one game; Get restarts the stored scores for each test.
+// Keys go in through MonoGame's keyboard, so the ScreenManager reads them as it does in play; a
+// click is handed to the top screen the way the manager would, since the mouse cannot be set
+// from code.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -91,6 +92,5 @@ namespace WP7Harj02.Tests
             Manager.AddScreen(screen, null);
             Frames(20);
         }
-
     }
 }

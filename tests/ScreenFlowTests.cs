@@ -15,12 +15,18 @@ namespace WP7Harj02.Tests
 
         static Ball PlayerBall { get { return (Ball)ballField.GetValue(null); } }
 
-        /// <summary>Picks a level on level select, closes its story and waits out the countdown.</summary>
-        static void StartLevel(GameDriver d, int x, int y)
+        /// <summary>Picks a level on level select and waits for its story.</summary>
+        static void OpenStory(GameDriver d, int x, int y)
         {
             d.Show(new LevelSelectScreen(d.Manager));
             d.Click(x, y, 5);
             Assert.True(d.RunUntil(() => d.Top<StoryScreen>() != null, 10));
+        }
+
+        /// <summary>Picks a level, closes its story and waits out the countdown.</summary>
+        static void StartLevel(GameDriver d, int x, int y)
+        {
+            OpenStory(d, x, y);
             d.Press(Keys.Enter);
             Assert.True(d.RunUntil(() => d.Top<CountdownScreen>() == null && d.Top<GameplayScreen>().IsActive, 10));
         }
@@ -78,9 +84,7 @@ namespace WP7Harj02.Tests
         public void StoryAndCountdownComeBeforeTheClockRuns()
         {
             var d = GameDriver.Get();
-            d.Show(new LevelSelectScreen(d.Manager));
-            d.Click(256, 240, 5);
-            Assert.True(d.RunUntil(() => d.Top<StoryScreen>() != null, 10));
+            OpenStory(d, 256, 240);
             float time = GameplayScreen.Timer;
             d.Frames(10);
             Assert.Equal(time, GameplayScreen.Timer);
