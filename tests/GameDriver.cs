@@ -32,17 +32,23 @@ namespace WP7Harj02.Tests
 
         GameDriver()
         {
-            HighScores.FilePath = Path.Combine(Path.GetTempPath(), "wp7harj02-tests-" + Environment.ProcessId, "highscores.txt");
             Game = new MyGame();
             Game.RunOneFrame();
             Manager = Game.Components.OfType<ScreenManager>().Single();
             InitialScreens = Screens.Select(s => s.GetType()).ToList();
         }
 
+        /// <summary>Points the high-score store at this test run's own file and empties it.</summary>
+        public static void ClearScores()
+        {
+            HighScores.FilePath = Path.Combine(Path.GetTempPath(), "wp7harj02-tests-" + Environment.ProcessId, "highscores.txt");
+            if (File.Exists(HighScores.FilePath)) File.Delete(HighScores.FilePath);
+        }
+
         public static GameDriver Get(int levelsCleared = 0)
         {
+            ClearScores();
             shared ??= new GameDriver();
-            if (File.Exists(HighScores.FilePath)) File.Delete(HighScores.FilePath);
             if (levelsCleared > 0) HighScores.SaveHighScore(100, levelsCleared, new HighScoreData());
             return shared;
         }

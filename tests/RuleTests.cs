@@ -1,5 +1,4 @@
 // The rules the screen flows rest on: trap timing, high-score save codes and fresh input presses.
-using System.IO;
 using GameStateManagement;
 using Microsoft.Xna.Framework.Input;
 using TiledLib;
@@ -76,8 +75,7 @@ namespace WP7Harj02.Tests
         [Fact]
         public void SavingReportsANewHighScoreANewlyClearedLevelOrBothAndKeepsThem()
         {
-            HighScores.FilePath = Path.Combine(Path.GetTempPath(), "wp7harj02-rules-" + System.Environment.ProcessId, "highscores.txt");
-            if (File.Exists(HighScores.FilePath)) File.Delete(HighScores.FilePath);
+            GameDriver.ClearScores();
 
             var data = HighScores.LoadHighScores();
             Assert.Equal(0, data.LevelsCleared);
