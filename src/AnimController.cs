@@ -113,7 +113,7 @@ namespace WP7Harj02
             {
                 if (reverse)
                 {
-                    frame = sprite.getFinalFrame(animation) - 0.001f;
+                    frame = sprite.getFinalFrame(_animation) - 0.001f;
                 }
                 else
                 {
@@ -135,7 +135,7 @@ namespace WP7Harj02
             {
                 if (reverse)
                 {
-                    frame = sprite.getFinalFrame(animation) - 0.001f;
+                    frame = sprite.getFinalFrame(found) - 0.001f;
                 }
                 else
                 {
