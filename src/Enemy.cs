@@ -782,7 +782,7 @@ namespace WP7Harj02 {
                                         pos.X = temp.X - radius;
                                     else
                                         pos.X = temp.X + temp.Width + radius;
-                                    break;
+                                    return true;
                                 }
                                 else
                                 {
@@ -798,7 +798,7 @@ namespace WP7Harj02 {
                                         pos.Y = temp.Y - radius;
                                     else
                                         pos.Y = temp.Y + temp.Height + radius;
-                                    break;
+                                    return true;
                                 }
                                 else
                                 {

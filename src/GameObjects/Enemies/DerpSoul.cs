@@ -137,7 +137,7 @@ namespace WP7Harj02.GameObjects.Enemies
                         break;
                     case DerpState.alarm:
                         Timer += deltaTime;
-                        if (alarmTime > Timer) derpState = DerpState.panic;
+                        if (Timer > alarmTime) { derpState = DerpState.panic; Timer = 0; }
                         break;
                     case DerpState.panic:
                         Timer += deltaTime;
@@ -192,9 +192,7 @@ namespace WP7Harj02.GameObjects.Enemies
                             {
                                 rdir = MathHelper.ToRadians(Tools.rnd.Next(0, 360));
 
-                                rdir = (float)(Math.PI);
-
-                                targetPos = new Vector2(pos.X + 1f * rdir, pos.Y + 1f * rdir);
+                                targetPos = new Vector2(pos.X + 1f * (float)Math.Cos(rdir), pos.Y + 1f * (float)Math.Sin(rdir));
                                 direction = new Vector2(targetPos.X - pos.X, targetPos.Y - pos.Y);
                                 if (direction.X != 0 || direction.Y != 0)
                                 {
@@ -343,15 +341,14 @@ namespace WP7Harj02.GameObjects.Enemies
                                 // For a horizontal step, a nearest point level with the centre
                                 // (within 1 px) means the circle touched a vertical tile face.
                                 // pos.X then snaps to the tile's left or right side, chosen by
-                                // which half of the tile the centre is on. The break leaves only
-                                // the row loop, so later columns are still tested. Face contacts
-                                // are not added to CollidedWalls.
+                                // which half of the tile the centre is on, and the method returns
+                                // true at once.
                                 if (pos.Y - y < 1 && pos.Y - y > -1)
                                 {
                                     if (pos.X < tileRect.X + tileRect.Width / 2)
                                         pos.X = tileRect.X - radius;
                                     else pos.X = tileRect.X + tileRect.Width + radius;
-                                    break;
+                                    return true;
                                 }
                                 else
                                 {
@@ -398,7 +395,7 @@ namespace WP7Harj02.GameObjects.Enemies
                                         pos.Y = tileRect.Y - radius;
                                     else pos.Y = tileRect.Y + tileRect.Height + radius;
 
-                                    break;
+                                    return true;
                                 }
                                 else
                                 {
@@ -436,8 +433,7 @@ namespace WP7Harj02.GameObjects.Enemies
                 }
             }
 
-            // With nothing recorded the method returns false, leaving any face snap above in
-            // place.
+            // With nothing recorded the method returns false.
             if (CollidedWalls.Count == 0)
             {
                 return false;
