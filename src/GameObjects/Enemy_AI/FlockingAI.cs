@@ -296,8 +296,8 @@ namespace WP7Harj02.GameObjects.Enemy_AI
         }
         /// <summary>
         /// Averages the positions of live same-type neighbours that pass the range test with a
-        /// fixed 100. It returns that average divided by 8, or zero when there is no such
-        /// neighbour.
+        /// fixed 100. It returns the offset from the enemy to that average divided by 8, or zero
+        /// when there is no such neighbour.
         /// </summary>
         private static Vector2 rule3(int BIndex, Vector2 iPos, int n, int type)
         {
@@ -318,7 +318,7 @@ namespace WP7Harj02.GameObjects.Enemy_AI
                 result /= (float)counter;
             else return Vector2.Zero;
 
-            return result / 8;
+            return (result - iPos) / 8;
         }
         /// <summary>
         /// The result points from the player to the enemy, and its length equals their distance.
