@@ -275,6 +275,7 @@ namespace WP7Harj02.Screens
                 screenManager.RemoveScreen(this);
                 screenManager.AddScreen(new GameplayScreen(screenManager));
                 reactivate = true;
+                loading = false;
                 return;
             }
 
