@@ -130,6 +130,8 @@ namespace GameStateManagement
             spriteBatch.Begin(SpriteSortMode.Immediate, blendAlpha);
             spriteBatch.Draw(texture, texture.Bounds, Color.White);
             spriteBatch.End();
+            spriteBatch.Dispose();
+            texture.Dispose();
 
             // Restores the back buffer as the render target; the returned render target is itself
             // a Texture2D and serves as the loaded texture.

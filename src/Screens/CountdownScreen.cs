@@ -54,6 +54,8 @@ namespace WP7Harj02.Screens
         public override void Unload()
         {
             content.Unload();
+            ready.Dispose();
+            go.Dispose();
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
@@ -86,7 +88,7 @@ namespace WP7Harj02.Screens
             }
             else if (time > 1f)
             {
-                readyPos.X = 1280 + ready.Width - (time - 1f) / mTime * 0.5f * (1280 + ready.Width);
+                readyPos.X = 1280 + ready.Width / 2f - (time - 1f) / mTime * 0.5f * (1280 + ready.Width);
                 goPos.X = 640f - (time - 1f) / mTime * 0.5f * (1280 + go.Width);
             }
             else if (time > mTime)
@@ -96,7 +98,7 @@ namespace WP7Harj02.Screens
             }
             else if (time > 0f)
             {
-                goPos.X = 1280 + go.Width - time / mTime * 0.5f * (1280 + go.Width);
+                goPos.X = 1280 + go.Width / 2f - time / mTime * 0.5f * (1280 + go.Width);
             }
         }
 
