@@ -306,7 +306,6 @@ namespace WP7Harj02
 
             if (!IsAlive)
             {
-                animController.Update(deltaTime);
                 move = false;
             }
 

@@ -134,14 +134,16 @@ namespace WP7Harj02
             //hit
             if (boss.bossState == FinalBoss.BossState.forceFieldOff && Tools.DistanceSquared(ball.Pos, boss.Pos, ball.radius + boss.radius - 32))
             {
-                // consume stays true after the first hit, so the yell plays only once.
+                // consume stays true after the first hit, so the yell plays and the boss's offset
+                // from the ball is stored only once; Consume scales this offset by ConTime to pull
+                // the boss in.
                 if (!boss.consume)
+                {
                     AudioPlayer.PlaySound("BossYell", 1f, 0, 0);
+                    boss.RelPos = boss.Pos - ball.Pos;
+                }
                 boss.IsAlive2 = false;
                 boss.consume = true;
-                // Stores the boss's offset from the ball; Consume scales this offset by ConTime to
-                // pull the boss in.
-                boss.RelPos = boss.Pos - ball.Pos;
             }
 
             boss.Update(deltaTime, ballPos, ballRadius);

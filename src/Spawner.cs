@@ -88,12 +88,12 @@ namespace WP7Harj02
                 {
                     if (Objects.spawnerObjects.Count >= 2)
                     {
-                        // Example: with four spawners and thisIndex 1, k is 0 or 1 and 1 becomes
-                        // 2, giving 0 or 2. With two spawners k is 0 and ends up as the other
-                        // spawner's index. With fewer than two, nothing spawns, although the timer
-                        // has already been reset.
-                        int k = Tools.rnd.Next(0, Objects.spawnerObjects.Count - 2);
-                        //Siirryilla ohi tämän indeksin jolloin viimeinen spawner ei koskaan spawnaa
+                        // Example: with four spawners and thisIndex 1, k is 0, 1 or 2 and 1 and 2
+                        // become 2 and 3, giving 0, 2 or 3. With two spawners k is 0 and ends up as
+                        // the other spawner's index. With fewer than two, nothing spawns, although
+                        // the timer has already been reset.
+                        int k = Tools.rnd.Next(0, Objects.spawnerObjects.Count - 1);
+                        //Siirryilla ohi tämän indeksin
                         if (k >= thisIndex)
                             k++;
                         Objects.spawnerObjects[k].SpawnObject(type);

@@ -1,6 +1,6 @@
 /*
  * A popup screen that covers a 1280×720 area with black whose opacity falls linearly from
- * startAlpha to zero over 0.2 seconds, then removes itself from the ScreenManager.
+ * startAlpha to zero over the given fade time, then removes itself from the ScreenManager.
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -23,7 +23,7 @@ namespace WP7Harj02.Screens
             : base(screenManager)
         {
             alpha = startAlpha;
-            fadeTime = 0.2f;
+            fadeTime = _fadeTime;
             origFadeTime = fadeTime;
             this.IsPopup = true;
         }

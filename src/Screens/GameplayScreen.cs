@@ -1164,7 +1164,7 @@ namespace WP7Harj02.Screens
                         }
                         else
                         {
-                            dynamicTrapAnim[i].Update(deltaTime);
+                            staticTrapAnim[i].Update(deltaTime);
                             if (staticTrapAnim[i].AnimationHasEnded())
                             {
                                 staticTrapAnim[i].StartAnimation("Charge", false, false);

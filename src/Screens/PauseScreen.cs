@@ -115,14 +115,13 @@ namespace WP7Harj02.Screens
             // Quit to LevelSelectScreen
             if (ScreenManager.Input.GetQuit())
             {
-                // No return follows this branch, so the button checks below still run in the same
-                // frame.
                 AudioPlayer.SetPauseVolume(false);
                 AudioPlayer.StopMusic();
 
                 screenManager.RemoveScreens(countdown + 1);
                 screenManager.AddScreen(new LevelSelectScreen(screenManager), null);
                 screenManager.AddScreen(new FadeScreen(screenManager,1.0f,0.1f), null);
+                return;
             }
 
             // (-1, -1) means no input position. If there is neither a click nor a new Enter press,

@@ -551,9 +551,10 @@ namespace WP7Harj02.GameObjects.Bosses
             if (!CanHurt)
             {
                 bTimer += deltaTime;
-                if (bTime > bTimer)
+                if (bTimer > bTime)
                 {
                     CanHurt = true;
+                    bTimer = 0;
                 }
             }
             // InSouls queued by SetNewState are held until any walk to the centre is over and are
@@ -561,7 +562,7 @@ namespace WP7Harj02.GameObjects.Bosses
             // only.
             if (SpawnInSouls && !goToCenter)
             {
-                for (int x = InSoulsCount; x >= 0; x--)
+                for (int x = InSoulsCount; x > 0; x--)
                 {
                     iTimer += deltaTime;
                     if (InSoulSpawnTime > iTimer)

@@ -44,7 +44,10 @@ namespace WP7Harj02.GameObjects.Enemies
         public void Update(float deltaTime)
         {
             if (Disappear)
+            {
                 base.Update(deltaTime);
+                return;
+            }
 
             velocity = direction * speed;
             
