@@ -1,7 +1,15 @@
-// The rules the screen flows rest on: trap timing, high-score save codes and fresh input presses.
+// The rules the screen flows rest on: trap timing, high-score save codes, fresh input presses,
+// animation playback and the souls' fleeing and flocking.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using GameStateManagement;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using TiledLib;
+using WP7Harj02.GameObjects.Enemies;
+using WP7Harj02.GameObjects.Enemy_AI;
+using WP7Harj02.Screens;
 using Xunit;
 
 namespace WP7Harj02.Tests
@@ -107,6 +115,72 @@ namespace WP7Harj02.Tests
             input.mouse = new MouseState();
             Assert.False(input.GetQuit());
             Assert.False(input.Clicked());
+        }
+
+        [Fact]
+        public void AnimationsStartedBackwardsBeginOnTheLastFrameOfTheNewAnimation()
+        {
+            var boss = new AnimController(new Sprite("AnimBoss", null, GameDriver.Get().Game.GraphicsDevice), 30);
+            boss.StartAnimation("Defeat", false, true, true);
+            Assert.Equal(7, boss.GetCurrentFrame());
+            boss.StartAnimation(0, false, true, true);
+            Assert.Equal(3, boss.GetCurrentFrame());
+        }
+
+        [Fact]
+        public void SoulsStayAlarmedThenFleeUntilAWallStunsThemAndLaterFleeAlongTheRolledAngle()
+        {
+            var graphics = GameDriver.Get().Game.GraphicsDevice;
+            Tools.SetRandomSeed();
+            Enemy.SetSpawnSprite(new Sprite("AnimSpawn", null, graphics));
+            DerpSoul.SetSprite(new Sprite("AnimDerpSoul", null, graphics));
+            int[,] walls = GameplayScreen.walls;
+            GameplayScreen.walls = new int[4, 4];
+            GameplayScreen.walls[3, 1] = 1;
+            try
+            {
+                // The player on the left sends the soul right, toward the wall tile at x 192.
+                var soul = new DerpSoul(new Vector2(150, 96));
+                var player = new Vector2(100, 96);
+                soul.Update(0.1f, player, 0);
+                soul.Update(0.1f, player, 0);
+                Assert.Equal(DerpSoul.DerpState.alarm, soul.derpState);
+                soul.Update(0.5f, player, 0);
+                Assert.Equal(DerpSoul.DerpState.panic, soul.derpState);
+                soul.Update(0.1f, player, 0);
+                Assert.Equal(DerpSoul.DerpState.stun, soul.derpState);
+                Assert.Equal(164f, soul.Pos.X);
+
+                soul.Update(0.6f, player, 0);
+                soul.Update(0.6f, player, 0);
+                Assert.Equal(DerpSoul.DerpState.panic, soul.derpState);
+                float rdir = (float)typeof(DerpSoul).GetField("rdir", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(soul);
+                Assert.Equal(450 * MathF.Cos(rdir), soul.Velocity.X, 0.1f);
+                Assert.Equal(450 * MathF.Sin(rdir), soul.Velocity.Y, 0.1f);
+            }
+            finally
+            {
+                GameplayScreen.walls = walls;
+            }
+        }
+
+        [Fact]
+        public void CohesionPullsASoulFromItsOwnPlaceTowardItsNeighbours()
+        {
+            var graphics = GameDriver.Get().Game.GraphicsDevice;
+            Enemy.SetSpawnSprite(new Sprite("AnimSpawn", null, graphics));
+            DerpSoul.SetSprite(new Sprite("AnimDerpSoul", null, graphics));
+            var enemies = Objects.enemyObjects;
+            Objects.enemyObjects = new List<List<Enemy>> { new List<Enemy> { new DerpSoul(new Vector2(100, 100)), new DerpSoul(new Vector2(150, 100)) } };
+            try
+            {
+                var rule3 = typeof(FlockingAI).GetMethod("rule3", BindingFlags.NonPublic | BindingFlags.Static);
+                Assert.Equal(new Vector2(50, 0) / 8, rule3.Invoke(null, new object[] { 0, new Vector2(100, 100), 2, 0 }));
+            }
+            finally
+            {
+                Objects.enemyObjects = enemies;
+            }
         }
     }
 }
