@@ -45,7 +45,7 @@ namespace WP7Harj02 {
         /// This is the maximum speed, exposed as Speed. SetPositionAfterFlocking scales any longer
         /// velocity down to this length.
         /// </summary>
-        protected float f;
+        protected float maxSpeed;
 
         public float InnerRadius { get { return innerRadius; } }
         public float OuterRadius { get { return outerRadius; } }
@@ -54,7 +54,7 @@ namespace WP7Harj02 {
             get { return velocity; }
             set { velocity = value; }
         }
-        public float Speed { get { return f; } set { f = value; } }
+        public float Speed { get { return maxSpeed; } set { maxSpeed = value; } }
         //////////////////////////////////////////////////////
         //GameItems
         protected int soulEnergy;
@@ -152,22 +152,22 @@ namespace WP7Harj02 {
         /// Rotation angle in radians, negated when drawn. Draw recomputes it from velocity while
         /// the enemy is alive, and ExploSlices sets it once in its constructor.
         /// </summary>
-        protected float g;
+        protected float angle;
         #region Draw
         public virtual void Draw(SpriteBatch spriteBatch, bool IsActive){
             if (IsAlive){
                 // Atan2(X, Y) measures the angle from the +Y axis. For example, velocity (0, 1)
                 // gives 0, and (1, 0) gives π/2, which is drawn as -π/2.
-                g = (float)Math.Atan2(velocity.X, velocity.Y);
+                angle = (float)Math.Atan2(velocity.X, velocity.Y);
             }
             else if (GameplayScreen.Timer > 0)
             {
                 if (IsActive)
-                    g += 0.1f;
+                    angle += 0.1f;
             }
             // This class never creates animController, so a subclass must assign it before the
             // first Draw.
-            animController.Draw(spriteBatch, Pos, -g, scale);
+            animController.Draw(spriteBatch, Pos, -angle, scale);
             // The effect is drawn after the body, so it appears on top.
             DrawSpawnEffect(spriteBatch);
         }
@@ -201,7 +201,7 @@ namespace WP7Harj02 {
         
         /// <summary>
         /// Adds the six steering vectors from the flocking step to velocity, doubling them while
-        /// ComingAlive is true. It then caps the velocity's length at f before moving.
+        /// ComingAlive is true. It then caps the velocity's length at maxSpeed before moving.
         /// </summary>
         public void SetPositionAfterFlocking(Vector2 v1, Vector2 v2, Vector2 v3, Vector2 v4, Vector2 v5, Vector2 v6, float deltaTime)
         {
@@ -211,17 +211,16 @@ namespace WP7Harj02 {
                 Velocity += (v1 + v2 + v3 + v4 + v5 + v6);
 
             //maximum speed restriction
-            var maxSpeed = f; 
-            // Comparing squared lengths avoids a square root. Example: with f = 100 and velocity
-            // (300, 400) of length 500, the velocity becomes (0.6, 0.8) * 100 = (60, 80).
+            // Comparing squared lengths avoids a square root. Example: with maxSpeed = 100 and
+            // velocity (300, 400) of length 500, the velocity becomes (0.6, 0.8) * 100 = (60, 80).
             if (velocity.X * velocity.X + velocity.Y * velocity.Y > maxSpeed * maxSpeed) { 
                 velocity.Normalize();
                 velocity *= maxSpeed; //summasta nopeudeksi, eli maksiminopeuden suuntainen vektori * maksiminopeus.
             }
        
-            if(velocity.X > f || velocity.Y > f)
+            if(velocity.X > maxSpeed || velocity.Y > maxSpeed)
             {
-                velocity.X = f;
+                velocity.X = maxSpeed;
             }
             
             // X and Y are moved and resolved separately, so a wall touched on one axis blocks only
@@ -248,16 +247,15 @@ namespace WP7Harj02 {
                 Velocity += (v1 + v2 + v3 + v4 + v5 + v6 + v7);
 
             //maximum speed restriction
-            var maxSpeed = f;
             if (velocity.X * velocity.X + velocity.Y * velocity.Y > maxSpeed * maxSpeed)
             {
                 velocity.Normalize();
                 velocity *= maxSpeed; //summasta nopeudeksi, eli maksiminopeuden suuntainen vektori * maksiminopeus.
             }
 
-            if (velocity.X > f || velocity.Y > f)
+            if (velocity.X > maxSpeed || velocity.Y > maxSpeed)
             {
-                velocity.X = f;
+                velocity.X = maxSpeed;
             }
 
             pos.X += Velocity.X * deltaTime;
@@ -280,19 +278,19 @@ namespace WP7Harj02 {
             int startx;
             int stopx;
             int starty;
-            int pos1 = 0;
+            int stopy = 0;
             //Find the coordinates for checking in two dimensional array
             startx = (int)((pos.X - radius) / 64);
             stopx = (int)((pos.X + radius) / 64);
             starty = (int)((pos.Y - radius) / 64);
-            pos1 = (int)((pos.Y + radius) / 64);
+            stopy = (int)((pos.Y + radius) / 64);
 
             // Clamping keeps the indices inside the walls array, so a circle that reaches past the
             // map scans only the edge tiles.
             startx = (int)MathHelper.Clamp(startx, 0, GameplayScreen.walls.GetLength(0) - 1);
             stopx = (int)MathHelper.Clamp(stopx, 0, GameplayScreen.walls.GetLength(0) - 1);
             starty = (int)MathHelper.Clamp(starty, 0, GameplayScreen.walls.GetLength(1) - 1);
-            pos1 = (int)MathHelper.Clamp(pos1, 0, GameplayScreen.walls.GetLength(1) - 1);
+            stopy = (int)MathHelper.Clamp(stopy, 0, GameplayScreen.walls.GetLength(1) - 1);
 
             int closestX, closestY = 0;
             List<Vector2> collisionVectors = new List<Vector2>();
@@ -303,9 +301,9 @@ namespace WP7Harj02 {
             //Check for wall collision
             for (int i = startx; i <= stopx; i++)
             {
-                // Both loops include stopx and pos1, so the tile holding the circle's far edge is
+                // Both loops include stopx and stopy, so the tile holding the circle's far edge is
                 // checked.
-                for (int j = starty; j <= pos1; j++)
+                for (int j = starty; j <= stopy; j++)
                 {
                     // A cell value of 1 is a solid wall; any other value is ignored.
                     if (GameplayScreen.walls[i, j] == 1)
@@ -455,17 +453,17 @@ namespace WP7Harj02 {
             int startx;
             int stopx;
             int starty;
-            int pos1=0 ;
+            int stopy=0 ;
             //Find the coordinates for checking in two dimensional array
             startx = (int)((pos.X - radius) / 64);
             stopx = (int)((pos.X + radius) / 64);
             starty = (int)((pos.Y - radius) / 64);
-            pos1 = (int)((pos.Y + radius) / 64);
+            stopy = (int)((pos.Y + radius) / 64);
 
             startx = (int)MathHelper.Clamp(startx, 0, GameplayScreen.walls.GetLength(0) - 1);
             stopx = (int)MathHelper.Clamp(stopx, 0, GameplayScreen.walls.GetLength(0) - 1);
             starty = (int)MathHelper.Clamp(starty, 0, GameplayScreen.walls.GetLength(1) - 1);
-            pos1 = (int)MathHelper.Clamp(pos1, 0, GameplayScreen.walls.GetLength(1) - 1);
+            stopy = (int)MathHelper.Clamp(stopy, 0, GameplayScreen.walls.GetLength(1) - 1);
 
             int closestX, closestY = 0;
             List<Vector2> collisionVectors = new List<Vector2>();
@@ -476,7 +474,7 @@ namespace WP7Harj02 {
             //Check for wall collision
             for (int i = startx; i <= stopx; i++)
             {
-                for (int j = starty; j <= pos1; j++)
+                for (int j = starty; j <= stopy; j++)
                 {
                     if (GameplayScreen.walls[i, j] == 1)
                     {
@@ -568,17 +566,17 @@ namespace WP7Harj02 {
             int startx;
             int stopx;
             int starty;
-            int pos1 = 0;
+            int stopy = 0;
             //Find the coordinates for checking in two dimensional array
             startx = (int)((pos.X - radius) / 64);
             stopx = (int)((pos.X + radius) / 64);
             starty = (int)((pos.Y - radius) / 64);
-            pos1 = (int)((pos.Y + radius) / 64);
+            stopy = (int)((pos.Y + radius) / 64);
 
             startx = (int)MathHelper.Clamp(startx, 0, GameplayScreen.walls.GetLength(0) - 1);
             stopx = (int)MathHelper.Clamp(stopx, 0, GameplayScreen.walls.GetLength(0) - 1);
             starty = (int)MathHelper.Clamp(starty, 0, GameplayScreen.walls.GetLength(1) - 1);
-            pos1 = (int)MathHelper.Clamp(pos1, 0, GameplayScreen.walls.GetLength(1) - 1);
+            stopy = (int)MathHelper.Clamp(stopy, 0, GameplayScreen.walls.GetLength(1) - 1);
 
             int closestX, closestY = 0;
             List<Vector2> collisionVectors = new List<Vector2>();
@@ -589,7 +587,7 @@ namespace WP7Harj02 {
             //Check for wall collision
             for (int i = startx; i <= stopx; i++)
             {
-                for (int j = starty; j <= pos1; j++)
+                for (int j = starty; j <= stopy; j++)
                 {
                     if (GameplayScreen.walls[i, j] == 1)
                     {
@@ -716,17 +714,17 @@ namespace WP7Harj02 {
             int startx;
             int stopx;
             int starty;
-            int pos1 = 0;
+            int stopy = 0;
             //Find the coordinates for checking in two dimensional array
             startx = (int)((pos.X - radius) / 64);
             stopx = (int)((pos.X + radius) / 64);
             starty = (int)((pos.Y - radius) / 64);
-            pos1 = (int)((pos.Y + radius) / 64);
+            stopy = (int)((pos.Y + radius) / 64);
 
             startx = (int)MathHelper.Clamp(startx, 0, GameplayScreen.walls.GetLength(0) - 1);
             stopx = (int)MathHelper.Clamp(stopx, 0, GameplayScreen.walls.GetLength(0) - 1);
             starty = (int)MathHelper.Clamp(starty, 0, GameplayScreen.walls.GetLength(1) - 1);
-            pos1 = (int)MathHelper.Clamp(pos1, 0, GameplayScreen.walls.GetLength(1) - 1);
+            stopy = (int)MathHelper.Clamp(stopy, 0, GameplayScreen.walls.GetLength(1) - 1);
 
             int closestX, closestY = 0;
             List<Vector2> collisionVectors = new List<Vector2>();
@@ -737,7 +735,7 @@ namespace WP7Harj02 {
             //Check for wall collision
             for (int i = startx; i <= stopx; i++)
             {
-                for (int j = starty; j <= pos1; j++)
+                for (int j = starty; j <= stopy; j++)
                 {
                     if (GameplayScreen.walls[i, j] == 1)
                     {

@@ -202,7 +202,7 @@ namespace WP7Harj02.GameObjects.Bosses
             radius = 64;
             scale = 1;
             animController = new AnimController(sprite, 30);
-            f = 100;
+            maxSpeed = 100;
 
             bossState = BossState.chase;
             summonType = SummonType.exploSouls;
@@ -424,8 +424,8 @@ namespace WP7Harj02.GameObjects.Bosses
                     if (-direction.X != 0 || -direction.Y != 0)
                     {
                         direction.Normalize();
-                        g = (float)Math.Atan2(-direction.X, -direction.Y);
-                        velocity = direction * f;
+                        angle = (float)Math.Atan2(-direction.X, -direction.Y);
+                        velocity = direction * maxSpeed;
                     }
 
 
@@ -459,9 +459,9 @@ namespace WP7Harj02.GameObjects.Bosses
                         if (-direction.X != 0 || -direction.Y != 0)
                         {
                             direction.Normalize();
-                            g = (float)Math.Atan2(-direction.X, -direction.Y);
+                            angle = (float)Math.Atan2(-direction.X, -direction.Y);
 
-                            velocity = direction * f;
+                            velocity = direction * maxSpeed;
 
                         }
 
@@ -990,14 +990,14 @@ namespace WP7Harj02.GameObjects.Bosses
                 {
                     // Atan2(X, Y) measures the angle from the downward +Y axis, so |angle| near 0
                     // means moving down (South) and near pi means moving up (North).
-                    g = (float)Math.Atan2(velocity.X, velocity.Y);
+                    angle = (float)Math.Atan2(velocity.X, velocity.Y);
                     String animName = "Go";
 
-                    if (Math.Abs(g) > 0.625 * Math.PI)
+                    if (Math.Abs(angle) > 0.625 * Math.PI)
                     {
                         animName += "North";
                     }
-                    else if (Math.Abs(g) < 0.375 * Math.PI)
+                    else if (Math.Abs(angle) < 0.375 * Math.PI)
                     {
                         animName += "South";
                     }
@@ -1005,9 +1005,9 @@ namespace WP7Harj02.GameObjects.Bosses
                     // Angles between 0.125 and 0.875 pi add a side. Velocity (1, -1) gives 0.75
                     // pi, which yields GoNorthEast; velocity (1, 0) gives 0.5 pi, which yields
                     // only GoEast.
-                    if (Math.Abs(g) > 0.125 * Math.PI && Math.Abs(g) < 0.875 * Math.PI)
+                    if (Math.Abs(angle) > 0.125 * Math.PI && Math.Abs(angle) < 0.875 * Math.PI)
                     {
-                        if (g > 0)
+                        if (angle > 0)
                         {
                             animName += "East";
                         }
@@ -1020,7 +1020,7 @@ namespace WP7Harj02.GameObjects.Bosses
                     animController.StartAnimation(animName, true, false);
                     animController.Draw(spriteBatch, Pos, 0, scale);
 
-                    g = 0;
+                    angle = 0;
                 }
                 else
                 {

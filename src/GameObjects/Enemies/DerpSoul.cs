@@ -85,7 +85,7 @@ namespace WP7Harj02.GameObjects.Enemies
         public DerpSoul(Vector2 pos) : base(pos)
         {
             radius = 28;
-            f = 300;
+            maxSpeed = 300;
             scale = 1f;
 
             soulEnergy = 40;
@@ -126,7 +126,7 @@ namespace WP7Harj02.GameObjects.Enemies
                              if (direction.X != 0 || direction.Y != 0)
                              {
                                  direction.Normalize();
-                                 g = (float)Math.Atan2(direction.X, direction.Y);
+                                 angle = (float)Math.Atan2(direction.X, direction.Y);
                                  velocity = -direction * panicSpeed;
                              }
 
@@ -197,7 +197,7 @@ namespace WP7Harj02.GameObjects.Enemies
                                 if (direction.X != 0 || direction.Y != 0)
                                 {
                                     direction.Normalize();
-                                    g = (float)Math.Atan2(direction.X, direction.Y);
+                                    angle = (float)Math.Atan2(direction.X, direction.Y);
                                     velocity = direction * panicSpeed;
                                 }
 
@@ -239,7 +239,7 @@ namespace WP7Harj02.GameObjects.Enemies
                                 if (direction.X != 0 || direction.Y != 0)
                                 {
                                     direction.Normalize();
-                                    g = (float)Math.Atan2(direction.X, direction.Y);
+                                    angle = (float)Math.Atan2(direction.X, direction.Y);
                                     velocity = direction * panicSpeed;
                                 }
                                 ContinueFrame = false; 
@@ -497,9 +497,9 @@ namespace WP7Harj02.GameObjects.Enemies
 
         /// <summary>
         /// Living souls in panic get a direction-named animation drawn with 0 as the third
-        /// argument. Dead souls draw with g, which grows by 0.1 per call while GameplayScreen.Timer
-        /// is positive and IsActive is true. Other states draw with 0. The spawn effect is drawn
-        /// last while spawning.
+        /// argument. Dead souls draw with angle, which grows by 0.1 per call while
+        /// GameplayScreen.Timer is positive and IsActive is true. Other states draw with 0. The
+        /// spawn effect is drawn last while spawning.
         /// </summary>
         public override void Draw(SpriteBatch spriteBatch, bool IsActive) 
         {
@@ -510,15 +510,15 @@ namespace WP7Harj02.GameObjects.Enemies
                 // and every angle gets at least one, so the name is never empty. Examples: (0,
                 // 450) gives 0, "SOUTH"; (450, 0) gives about 1.571, "EAST"; (318, 318) gives
                 // about 0.785, "SOUTHEAST".
-                g = (float)Math.Atan2(velocity.X, velocity.Y);
+                angle = (float)Math.Atan2(velocity.X, velocity.Y);
                 string state = "";
 
-                if (Math.Abs(g) > 1.9634955f) state += "NORTH";
-                else if (Math.Abs(g) < 1.1780972f) state += "SOUTH";
+                if (Math.Abs(angle) > 1.9634955f) state += "NORTH";
+                else if (Math.Abs(angle) < 1.1780972f) state += "SOUTH";
 
-                if (Math.Abs(g) > 0.3926991f && Math.Abs(g) < 2.7488937f)
+                if (Math.Abs(angle) > 0.3926991f && Math.Abs(angle) < 2.7488937f)
                 {
-                    if (g > 0) state += "EAST";
+                    if (angle > 0) state += "EAST";
                     else state += "WEST";
                 }
                 if (ContinueFrame)
@@ -529,15 +529,15 @@ namespace WP7Harj02.GameObjects.Enemies
                         ContinueFrame = true;
                     }
                 animController.Draw(spriteBatch, Pos, 0f, scale);
-                g = 0f;
+                angle = 0f;
             }else if (!IsAlive)
             {
                 if (GameplayScreen.Timer > 0f)
                     if (IsActive)
                     {
-                        g += (float)0.1;
+                        angle += (float)0.1;
                     }
-                animController.Draw(spriteBatch, Pos, g, scale);
+                animController.Draw(spriteBatch, Pos, angle, scale);
             }else
             animController.Draw(spriteBatch, Pos, 0f, scale);
             if (IsSpawn) DrawSpawnEffect(spriteBatch);    

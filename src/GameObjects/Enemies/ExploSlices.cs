@@ -35,7 +35,7 @@ namespace WP7Harj02.GameObjects.Enemies
             if (_dir.X != 0 || _dir.Y != 0)
             {
                 _dir.Normalize();
-                g = (float)Math.Atan2(-_dir.X, -_dir.Y); 
+                angle = (float)Math.Atan2(-_dir.X, -_dir.Y); 
             }
 
             direction = _dir;
@@ -73,10 +73,10 @@ namespace WP7Harj02.GameObjects.Enemies
             if (!Disappear && IsAlive)
             {
 
-            animController.Draw(spriteBatch, Pos, -g, 1);
+            animController.Draw(spriteBatch, Pos, -angle, 1);
 
             }
-            else { spawnController.Draw(spriteBatch, Pos, -g, 1); }
+            else { spawnController.Draw(spriteBatch, Pos, -angle, 1); }
         }
     }
 }

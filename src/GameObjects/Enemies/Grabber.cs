@@ -42,9 +42,9 @@ namespace WP7Harj02.GameObjects.Enemies
             // The activation radius comes from the shared enemy effect table, separate from the
             // collision radius set above.
             this.activateRadius = Enemy_AI.EnemyEffectValues.enemyType[5].radiusSize[0];
-            // f sets the Stun flee speed: 100 here gives 200 units per second, because Stun
-            // multiplies it by 2.
-            this.f = 100;
+            // maxSpeed sets the Stun flee speed: 100 here gives 200 units per second, because
+            // Stun multiplies it by 2.
+            this.maxSpeed = 100;
             this.animController = new AnimController(sprite, 30); //Vaikutus toistonopeuteen
             this.animController.StartAnimation("Move", true, false, false);
             this.grabState = GrabState.Normal;
@@ -127,14 +127,14 @@ namespace WP7Harj02.GameObjects.Enemies
                         {
                             Vector2 diff = new Vector2(pPos.X - this.pos.X, pPos.Y - this.pos.Y);
                             // A zero difference is not normalized, since that would give NaN; the
-                            // enemy then keeps its previous velocity and g.
+                            // enemy then keeps its previous velocity and angle.
                             if (diff.X != 0 || diff.Y != 0)
                             {
                                 diff.Normalize();
-                                // Example: player directly to the right gives diff (1, 0), so g =
-                                // Atan2(-1, -0) = -π/2 and velocity = (-200, 0).
-                                this.g = (float)Math.Atan2(-diff.X, -diff.Y);
-                                this.velocity = -diff * this.f * 2;
+                                // Example: player directly to the right gives diff (1, 0), so
+                                // angle = Atan2(-1, -0) = -π/2 and velocity = (-200, 0).
+                                this.angle = (float)Math.Atan2(-diff.X, -diff.Y);
+                                this.velocity = -diff * this.maxSpeed * 2;
                             }
 
                             this.pos.X += this.velocity.X * deltaTime;
@@ -162,7 +162,7 @@ namespace WP7Harj02.GameObjects.Enemies
 
         public override void Draw(SpriteBatch spriteBatch, bool IsActive)
         {
-            // Drawn with rotation 0, so g does not affect how the enemy is drawn here.
+            // Drawn with rotation 0, so angle does not affect how the enemy is drawn here.
             animController.Draw(spriteBatch, pos, 0, scale);
             if (IsSpawn)
             {

@@ -110,7 +110,7 @@ namespace WP7Harj02.GameObjects.Enemies
                                 if (-temp.X != 0 || -temp.Y != 0)
                                 {
                                     temp.Normalize();
-                                    g = (float)Math.Atan2(-temp.X, -temp.Y);
+                                    angle = (float)Math.Atan2(-temp.X, -temp.Y);
                                     // Example: a player 300 units straight to the right gives temp
                                     // (1, 0) after normalizing and velocity (500, 0).
                                     velocity = temp * rageSpeed;
@@ -226,18 +226,18 @@ namespace WP7Harj02.GameObjects.Enemies
                 {
                     // Atan2 with X first measures the angle from the +Y axis, so 0 means moving
                     // straight down the screen, and the sign follows the X direction.
-                    g = (float)Math.Atan2(velocity.X, velocity.Y);
+                    angle = (float)Math.Atan2(velocity.X, velocity.Y);
                     // attack sprite direction according rotation
                     animationTemp = "Attack";
                     // Bands by absolute angle: above 112.5 degrees adds North, below 67.5 adds
                     // South, and between 22.5 and 157.5 adds East or West by sign. Example:
                     // velocity (300, -400) gives about 143 degrees and "AttackNorthEast", (500, 0)
                     // gives 90 degrees and "AttackEast", and (0, 500) gives 0 and "AttackSouth".
-                    if (Math.Abs(g) > Math.PI / 1.6) { animationTemp += "North"; }
-                    else if (Math.Abs(g) < Math.PI * 3 / 8) { animationTemp += "South"; }
-                    if (Math.Abs(g) > Math.PI / 8 && Math.Abs(g) < Math.PI * 7 / 8)
+                    if (Math.Abs(angle) > Math.PI / 1.6) { animationTemp += "North"; }
+                    else if (Math.Abs(angle) < Math.PI * 3 / 8) { animationTemp += "South"; }
+                    if (Math.Abs(angle) > Math.PI / 8 && Math.Abs(angle) < Math.PI * 7 / 8)
                     {
-                        if (g > 0) { animationTemp += "East"; }
+                        if (angle > 0) { animationTemp += "East"; }
                         else { animationTemp += "West"; }
                     }
                     animController.StartAnimation(animationTemp, true, false);
@@ -246,7 +246,7 @@ namespace WP7Harj02.GameObjects.Enemies
 
                     // The direction lives in the chosen animation, so the image is drawn unrotated
                     // and rotation is cleared afterwards.
-                    g = 0.0f;
+                    angle = 0.0f;
                 }
                 else
                 {

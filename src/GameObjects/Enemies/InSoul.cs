@@ -29,7 +29,7 @@ namespace WP7Harj02.GameObjects.Enemies
             scale = 1;
             SoulEnergy = 10;
             animController = new AnimController(sprite, 30);
-            f = 150;
+            maxSpeed = 150;
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace WP7Harj02.GameObjects.Enemies
 
             this.SoulEnergy = 25;
 
-            this.f = 370;
+            this.maxSpeed = 370;
             animController = new AnimController(sprite, 30);
         }
 
