@@ -81,7 +81,7 @@ namespace WP7Harj02
         public float realMaxSpeed = 700f;       // alku nopeus, tätä voi muutta pienentäen mutta ei kasvattaa
         public float maxSpeed = 700f;           // nopeus mihin pallo voi kiihtyä ajan kanssa
         const float minMaxSpeed = 50;           // maxspeedille min arvo
-        private Vector2 dir2 = Vector2.Zero;    // pallon suunta
+        private Vector2 direction = Vector2.Zero;    // pallon suunta
         private bool PushMode = false;
         private float PushTime = 0.22f;
         private float PushTimer = 0f;
@@ -157,7 +157,7 @@ namespace WP7Harj02
             graceMode = false;
             Timer = 0f;
             velocity = Vector2.Zero;
-            dir2 = Vector2.Zero;
+            direction = Vector2.Zero;
             IsAlive = true;
             // Replaces the Hurt or Die animation left over from the previous run with the
             // south-facing one.
@@ -362,9 +362,9 @@ namespace WP7Harj02
             {
                 Vector2 acceleration = Vector2.Zero;
                 acceleration = new Vector2(target.X - this.pos.X, target.Y - this.pos.Y);
-                // The raw offset to the target is kept in dir2 so Draw can face that way. It is
-                // then normalized so the acceleration is the same at any distance.
-                dir2 = acceleration;
+                // The raw offset to the target is kept in direction so Draw can face that way. It
+                // is then normalized so the acceleration is the same at any distance.
+                direction = acceleration;
                 // A ball already at the target gets no push, which also avoids normalizing a zero
                 // vector.
                 if (acceleration.X != 0 || acceleration.Y != 0)
@@ -447,18 +447,18 @@ namespace WP7Harj02
             // value of 1 marks a wall. For each wall tile, the point nearest the centre is found
             // by clamping, and if it lies inside the radius the ball is pushed out.
             int tileLeft, tileRight, tileTop;
-            int len = 0;
+            int tileBottom = 0;
 
             tileLeft = (int)((this.pos.X - this.radius) / 64);
             tileRight = (int)((this.pos.X + this.radius) / 64);
             tileTop = (int)((this.pos.Y - this.radius) / 64);
-            len = (int)((this.pos.Y + this.radius) / 64);
+            tileBottom = (int)((this.pos.Y + this.radius) / 64);
 
             // Clamping keeps a ball that is partly off the map from indexing outside walls.
             tileLeft = (int)MathHelper.Clamp(tileLeft, 0, GameplayScreen.walls.GetLength(0) - 1);
             tileRight = (int)MathHelper.Clamp(tileRight, 0, GameplayScreen.walls.GetLength(0) - 1);
             tileTop = (int)MathHelper.Clamp(tileTop, 0, GameplayScreen.walls.GetLength(1) - 1);
-            len = (int)MathHelper.Clamp(len, 0, GameplayScreen.walls.GetLength(1) - 1);
+            tileBottom = (int)MathHelper.Clamp(tileBottom, 0, GameplayScreen.walls.GetLength(1) - 1);
 
             int circleX, circleY;
             List<Vector2> nearRecs = new List<Vector2>();
@@ -470,7 +470,7 @@ namespace WP7Harj02
             /*seinäblockien läpi käydään ja katsotaan koskeeko niiden mikään pallon ulkoreunoista*/
             for (int i = tileLeft; i <= tileRight; i++)
             {
-                for (int j = tileTop; j <= len; j++)
+                for (int j = tileTop; j <= tileBottom; j++)
                 {
                     if (GameplayScreen.walls[i, j] == 1)
                     {
@@ -480,12 +480,12 @@ namespace WP7Harj02
                         // Clamping the centre to the rectangle gives the tile's nearest point.
                         // When the centre lies within the tile's span on one axis, that coordinate
                         // is the centre's own value truncated to an int.
-                        if (this.pos.X < rec.X) circleX = (int)rec.X;
-                        else if (this.pos.X > rec.X + rec.Width) circleX = (int)rec.X + rec.Width;
+                        if (this.pos.X < rec.X) circleX = rec.X;
+                        else if (this.pos.X > rec.X + rec.Width) circleX = rec.X + rec.Width;
                         else circleX = (int)this.pos.X;
 
-                        if (this.pos.Y < rec.Y) circleY = (int)rec.Y;
-                        else if (this.pos.Y > rec.Y + rec.Height) circleY = (int)rec.Y + rec.Height;
+                        if (this.pos.Y < rec.Y) circleY = rec.Y;
+                        else if (this.pos.Y > rec.Y + rec.Height) circleY = rec.Y + rec.Height;
                         else circleY = (int)this.pos.Y;
 
                         if (CircleCollision(circleX - pos.X, circleY - pos.Y))
@@ -505,7 +505,7 @@ namespace WP7Harj02
                                     else pos.X = rec.X + rec.Width + this.radius;
                                     if (!IsAlive)
                                     {
-                                        dir2.X *= -1;
+                                        direction.X *= -1;
                                         velocity.X *= -1;
                                     }
                                     return;
@@ -524,7 +524,7 @@ namespace WP7Harj02
                                     else pos.Y = rec.Y + rec.Height + this.radius;
                                     if (!IsAlive)
                                     {
-                                        dir2.Y *= -1;
+                                        direction.Y *= -1;
                                         velocity.Y *= -1;
                                     }
                                     return;
@@ -606,17 +606,17 @@ namespace WP7Harj02
         public bool CheckTrapColl(TileLayer layer)
         {
             int tileLeft, tileRight, tileTop;
-            int len = 0;
+            int tileBottom = 0;
 
             tileLeft = (int)((this.pos.X - this.radius) / 64);
             tileRight = (int)((this.pos.X + this.radius) / 64);
             tileTop = (int)((this.pos.Y - this.radius) / 64);
-            len = (int)((this.pos.Y + this.radius) / 64);
+            tileBottom = (int)((this.pos.Y + this.radius) / 64);
 
             tileLeft = (int)MathHelper.Clamp(tileLeft, 0, GameplayScreen.walls.GetLength(0) - 1);
             tileRight = (int)MathHelper.Clamp(tileRight, 0, GameplayScreen.walls.GetLength(0) - 1);
             tileTop = (int)MathHelper.Clamp(tileTop, 0, GameplayScreen.walls.GetLength(1) - 1);
-            len = (int)MathHelper.Clamp(len, 0, GameplayScreen.walls.GetLength(1) - 1);
+            tileBottom = (int)MathHelper.Clamp(tileBottom, 0, GameplayScreen.walls.GetLength(1) - 1);
 
             List<Vector2> nearRecs = new List<Vector2> { };
 
@@ -626,7 +626,7 @@ namespace WP7Harj02
 
             for (int i = tileLeft; i <= tileRight; i++)
             {
-                for (int j = tileTop; j <= len; j++)
+                for (int j = tileTop; j <= tileBottom; j++)
                 {
                     // Types above 10 index Tile.STrapState() at Type - 11, so Type 11 is entry 0.
                     // Other types use the per-tile Tile.trapType, where 0 means no trap and n
@@ -642,12 +642,12 @@ namespace WP7Harj02
                     rec.X = i * 64;
                     rec.Y = j * 64;
 
-                    if (this.pos.X < rec.X) circleX = (int)rec.X;
-                    else if (this.pos.X > rec.X + rec.Width) circleX = (int)rec.X + rec.Width;
+                    if (this.pos.X < rec.X) circleX = rec.X;
+                    else if (this.pos.X > rec.X + rec.Width) circleX = rec.X + rec.Width;
                     else circleX = (int)this.pos.X;
 
-                    if (this.pos.Y < rec.Y) circleY = (int)rec.Y;
-                    else if (this.pos.Y > rec.Y + rec.Height) circleY = (int)rec.Y + rec.Height;
+                    if (this.pos.Y < rec.Y) circleY = rec.Y;
+                    else if (this.pos.Y > rec.Y + rec.Height) circleY = rec.Y + rec.Height;
                     else circleY = (int)this.pos.Y;
 
                     if (CircleCollision(circleX - pos.X, circleY - pos.Y))
@@ -667,9 +667,9 @@ namespace WP7Harj02
             {
                 // Atan2 with X and Y swapped measures the angle from straight down (+Y), positive
                 // toward +X. Beyond 112.5° adds North, under 67.5° adds South, and between 22.5°
-                // and 157.5° adds East or West by sign, giving eight names. Example: dir2 (1,1) is
-                // 45°, so GoSouthEast; (1,0) is 90°, so GoEast; a zero dir2 gives GoSouth.
-                float angle = (float)Math.Atan2(dir2.X, dir2.Y);
+                // and 157.5° adds East or West by sign, giving eight names. Example: direction (1,1)
+                // is 45°, so GoSouthEast; (1,0) is 90°, so GoEast; a zero direction gives GoSouth.
+                float angle = (float)Math.Atan2(direction.X, direction.Y);
 
                 string wantedAnimation = "Go";
                 if (Math.Abs(angle) > MathHelper.PiOver2 + MathHelper.PiOver4 / 2)
@@ -711,7 +711,7 @@ namespace WP7Harj02
             // each call when hp is under 20% or during grace.
             if (GameplayScreen.Timer > 0)
             {
-                if (((float)hp / maxHp) < 0.20f || graceMode)
+                if ((hp / maxHp) < 0.20f || graceMode)
                 {
                     if (dangerFlick)
                     {
@@ -735,7 +735,7 @@ namespace WP7Harj02
 
             // The fill colour fades from green at full hp through yellow at half to red at zero.
             // At half, red is (int)127.5*2 = 254, and green is 256 clamped to 255.
-            int colr = (int)(255 - (((float)hp / maxHp) * 255)) * 2;
+            int colr = (int)(255 - ((hp / maxHp) * 255)) * 2;
             int colg = 255 * 2 - colr;
             colr = (int)MathHelper.Clamp((float)colr, 0, 255);
             colg = (int)MathHelper.Clamp((float)colg, 0, 255);
@@ -744,15 +744,15 @@ namespace WP7Harj02
             #endregion
 
             #region pisteet
-            float temp = 0.8f;
+            float textScale = 0.8f;
             // Using the measured width as the origin right-aligns the text at x 1270, scaled by
             // 0.8.
-            spriteBatch.DrawString(GameplayScreen.Font, score.ToString(), new Vector2(1270, 0), Color.White, 0, new Vector2(GameplayScreen.Font.MeasureString(score.ToString()).X, 0), temp, SpriteEffects.None, 0);
+            spriteBatch.DrawString(GameplayScreen.Font, score.ToString(), new Vector2(1270, 0), Color.White, 0, new Vector2(GameplayScreen.Font.MeasureString(score.ToString()).X, 0), textScale, SpriteEffects.None, 0);
 
             if (multiplier % 10 != 0)   //   pitää huolen että esitettäessä .0 jos kerroin luku on täys ja muulloin desimaalin.
-                spriteBatch.DrawString(GameplayScreen.Font, "x" + ((float)multiplier / 10).ToString(), new Vector2(1270, 40), Color.White, 0, new Vector2(GameplayScreen.Font.MeasureString("x" + ((float)multiplier / 10)).X, 0), temp, SpriteEffects.None, 0);
+                spriteBatch.DrawString(GameplayScreen.Font, "x" + ((float)multiplier / 10).ToString(), new Vector2(1270, 40), Color.White, 0, new Vector2(GameplayScreen.Font.MeasureString("x" + ((float)multiplier / 10)).X, 0), textScale, SpriteEffects.None, 0);
             else
-                spriteBatch.DrawString(GameplayScreen.Font, "x" + ((float)multiplier / 10) + ".0", new Vector2(1270, 40), Color.White, 0, new Vector2(GameplayScreen.Font.MeasureString("x" + ((float)multiplier / 10) + ".0").X, 0), temp, SpriteEffects.None, 0);
+                spriteBatch.DrawString(GameplayScreen.Font, "x" + ((float)multiplier / 10) + ".0", new Vector2(1270, 40), Color.White, 0, new Vector2(GameplayScreen.Font.MeasureString("x" + ((float)multiplier / 10) + ".0").X, 0), textScale, SpriteEffects.None, 0);
             #endregion
         }
 
@@ -764,17 +764,17 @@ namespace WP7Harj02
         {
 
             int tileLeft, tileRight, tileTop;
-            int len = 0;
+            int tileBottom = 0;
 
             tileLeft = (int)((this.pos.X - this.radius) / 64);
             tileRight = (int)((this.pos.X + this.radius) / 64);
             tileTop = (int)((this.pos.Y - this.radius) / 64);
-            len = (int)((this.pos.Y + this.radius) / 64);
+            tileBottom = (int)((this.pos.Y + this.radius) / 64);
 
             tileLeft = (int)MathHelper.Clamp(tileLeft, 0, GameplayScreen.walls.GetLength(0) - 1);
             tileRight = (int)MathHelper.Clamp(tileRight, 0, GameplayScreen.walls.GetLength(0) - 1);
             tileTop = (int)MathHelper.Clamp(tileTop, 0, GameplayScreen.walls.GetLength(1) - 1);
-            len = (int)MathHelper.Clamp(len, 0, GameplayScreen.walls.GetLength(1) - 1);
+            tileBottom = (int)MathHelper.Clamp(tileBottom, 0, GameplayScreen.walls.GetLength(1) - 1);
 
             int circleX, circleY;
             List<Vector2> nearRecs = new List<Vector2>();
@@ -785,19 +785,19 @@ namespace WP7Harj02
 
             for (int i = tileLeft; i <= tileRight; i++)
             {
-                for (int j = tileTop; j <= len; j++)
+                for (int j = tileTop; j <= tileBottom; j++)
                 {
                     if (GameplayScreen.walls[i, j] == 1)
                     {
                         rec.X = i * 64;
                         rec.Y = j * 64;
 
-                        if (this.pos.X < rec.X) circleX = (int)rec.X;
-                        else if (this.pos.X > rec.X + rec.Width) circleX = (int)rec.X + rec.Width;
+                        if (this.pos.X < rec.X) circleX = rec.X;
+                        else if (this.pos.X > rec.X + rec.Width) circleX = rec.X + rec.Width;
                         else circleX = (int)this.pos.X;
 
-                        if (this.pos.Y < rec.Y) circleY = (int)rec.Y;
-                        else if (this.pos.Y > rec.Y + rec.Height) circleY = (int)rec.Y + rec.Height;
+                        if (this.pos.Y < rec.Y) circleY = rec.Y;
+                        else if (this.pos.Y > rec.Y + rec.Height) circleY = rec.Y + rec.Height;
                         else circleY = (int)this.pos.Y;
 
                         if (CircleCollision(circleX - pos.X, circleY - pos.Y))
