@@ -956,7 +956,7 @@ namespace WP7Harj02.GameObjects.Bosses
         }
 
 
-        float rotation2 = 0;
+        float rotation = 0;
         public bool consume;
 
         /// <summary>
@@ -965,9 +965,9 @@ namespace WP7Harj02.GameObjects.Bosses
         /// </summary>
         public float Rotation
         {
-            get { return rotation2; }
+            get { return rotation; }
 
-            set { rotation2 = value; }
+            set { rotation = value; }
         }
 
         bool flick;
@@ -1065,10 +1065,10 @@ namespace WP7Harj02.GameObjects.Bosses
                                     {
                                         if (IsActive)
                                         {
-                                            rotation2 += 0.1f;
+                                            rotation += 0.1f;
                                         }
                                     }
-                                    animController.Draw(spriteBatch, pos, rotation2, scale);
+                                    animController.Draw(spriteBatch, pos, rotation, scale);
                                 }
                                 else
                                 {

@@ -274,22 +274,22 @@ namespace WP7Harj02.GameObjects.Enemies
 
             IndirectCollision = false;
             int tl, tr, tu;
-            int tmp = 0;
+            int td = 0;
 
             // Finds the tile range covering the circle's bounding box. For example, pos (100, 200)
             // with radius 28 gives columns 72/64 to 128/64, that is 1 to 2, and rows 172/64 to
-            // 228/64, that is 2 to 3; tmp is the bottom row.
+            // 228/64, that is 2 to 3; td is the bottom row.
             tl = (int)((pos.X - radius) / 64f);
             tr = (int)((pos.X + radius) / 64f);
             tu = (int)((pos.Y - radius) / 64f);
-            tmp = (int)((pos.Y + radius) / 64f);
+            td = (int)((pos.Y + radius) / 64f);
 
             // Clamping keeps the indices inside the walls array, so a soul partly outside the grid
             // tests only the edge tiles.
             tl = (int)MathHelper.Clamp(tl, 0, GameplayScreen.walls.GetLength(0) - 1);
             tr = (int)MathHelper.Clamp(tr, 0, GameplayScreen.walls.GetLength(0) - 1);
             tu = (int)MathHelper.Clamp(tu, 0, GameplayScreen.walls.GetLength(1) - 1);
-            tmp = (int)MathHelper.Clamp(tmp, 0, GameplayScreen.walls.GetLength(1) - 1);
+            td = (int)MathHelper.Clamp(td, 0, GameplayScreen.walls.GetLength(1) - 1);
 
             int x, y;
             List<Vector2> CollidedWalls = new List<Vector2>();
@@ -300,7 +300,7 @@ namespace WP7Harj02.GameObjects.Enemies
 
             for (int i = tl; i <= tr; i++)
             {
-                for (int j = tu; j <= tmp; j++)
+                for (int j = tu; j <= td; j++)
                 {
                     if (GameplayScreen.walls[i, j] == 1)
                     {
@@ -513,10 +513,10 @@ namespace WP7Harj02.GameObjects.Enemies
                 angle = (float)Math.Atan2(velocity.X, velocity.Y);
                 string state = "";
 
-                if (Math.Abs(angle) > 1.9634955f) state += "NORTH";
-                else if (Math.Abs(angle) < 1.1780972f) state += "SOUTH";
+                if (Math.Abs(angle) > MathHelper.Pi * 5 / 8) state += "NORTH";
+                else if (Math.Abs(angle) < MathHelper.Pi * 3 / 8) state += "SOUTH";
 
-                if (Math.Abs(angle) > 0.3926991f && Math.Abs(angle) < 2.7488937f)
+                if (Math.Abs(angle) > MathHelper.Pi / 8 && Math.Abs(angle) < MathHelper.Pi * 7 / 8)
                 {
                     if (angle > 0) state += "EAST";
                     else state += "WEST";
@@ -535,7 +535,7 @@ namespace WP7Harj02.GameObjects.Enemies
                 if (GameplayScreen.Timer > 0f)
                     if (IsActive)
                     {
-                        angle += (float)0.1;
+                        angle += 0.1f;
                     }
                 animController.Draw(spriteBatch, Pos, angle, scale);
             }else

@@ -344,14 +344,13 @@ namespace WP7Harj02.GameObjects.Enemy_AI
             Vector2 result = Vector2.Zero;
             float range = iRadius * 4;
 
-            int sx, ex, sy, ey, step;
+            int sx, ex, sy, ey;
 
-            step = 0;
+            ey = 0;
             sx = (int)((iPos.X - range) / 64f);
             ex = (int)((iPos.X + range) / 64f);
             sy = (int)((iPos.Y - range) / 64f);
-            // step holds the last row index of the scan, which is the Y counterpart of ex.
-            step = (int)((iPos.Y + range) / 64f);
+            ey = (int)((iPos.Y + range) / 64f);
 
             sx = (int)MathHelper.Clamp(sx, 0,
                 GameplayScreen.walls.GetLength(0) - 1);
@@ -359,12 +358,12 @@ namespace WP7Harj02.GameObjects.Enemy_AI
                 GameplayScreen.walls.GetLength(0) - 1);
             sy = (int)MathHelper.Clamp(sy, 0,
                 GameplayScreen.walls.GetLength(1) - 1);
-            step = (int)MathHelper.Clamp(step, 0,
+            ey = (int)MathHelper.Clamp(ey, 0,
                 GameplayScreen.walls.GetLength(1) - 1);
 
             for (int i = sx; i <= ex; i++)
             {
-                for (int j = sy; j <= step; j++)
+                for (int j = sy; j <= ey; j++)
                 {
                     if (GameplayScreen.walls[i, j] == 1 && Tools.DistanceSquared(
                         new Vector2((i + 0.5f) * 64f, (j + 0.5f) * 64f),
