@@ -60,15 +60,15 @@ namespace WP7Harj02
                 // overlaps is removed, so it deals damage once.
                 if (exploSoul.exploState == ExploSoul.ExploState.explode)
                 {
-                    for (int i = exploSoul.exploSlides.Count - 1; i >= 0; i--)
+                    for (int i = exploSoul.exploSlices.Count - 1; i >= 0; i--)
                     {
                         // Tools.DistanceSquared is used as a yes-or-no overlap test between two
                         // positions and the given distance, here the sum of the two radii.
                         if (!enemyObjects[4][j].IsAlive && Tools.DistanceSquared(
-                            exploSoul.exploSlides[i].Pos, boss.Pos, exploSoul.exploSlides[i].radius + boss.radius))
+                            exploSoul.exploSlices[i].Pos, boss.Pos, exploSoul.exploSlices[i].radius + boss.radius))
                         {
                             boss.BeDamage(exploSoul.dmg);
-                            exploSoul.exploSlides.RemoveAt(i);
+                            exploSoul.exploSlices.RemoveAt(i);
                         }
                     }
                 }
@@ -444,13 +444,13 @@ namespace WP7Harj02
                         // removed.
                         if (!exploSoul.IsAlive && exploSoul.exploState == ExploSoul.ExploState.explode)
                         {
-                            for (int i2 = exploSoul.exploSlides.Count - 1; i2 >= 0; i2--)
+                            for (int i2 = exploSoul.exploSlices.Count - 1; i2 >= 0; i2--)
                             {
                                 if (!enemyObjects[j][i].IsAlive && Tools.DistanceSquared(
-                                exploSoul.exploSlides[i2].Pos, ball.Pos, exploSoul.exploSlides[i2].radius + ball.radius))
+                                exploSoul.exploSlices[i2].Pos, ball.Pos, exploSoul.exploSlices[i2].radius + ball.radius))
                                 {
                                     ball.BeDamage(exploSoul.dmg);
-                                    exploSoul.exploSlides.RemoveAt(i2);
+                                    exploSoul.exploSlices.RemoveAt(i2);
                                 }
                             }
                         }

@@ -327,15 +327,15 @@ namespace WP7Harj02.GameObjects.Bosses
             {
                 if (Objects.enemyObjects.Count > 0)
                 {
-                    // Each explo soul and its exploSlides are flagged to disappear and the soul is
+                    // Each explo soul and its exploSlices are flagged to disappear and the soul is
                     // marked not alive, going from the end of list 4 to the start.
                     for (int x = Objects.enemyObjects[4].Count - 1; x >= 0; x--)
                     {
                         ExploSoul o = (ExploSoul)Objects.enemyObjects[4][x];
 
-                        for (int i = o.exploSlides.Count - 1; i >= 0; i--)
+                        for (int i = o.exploSlices.Count - 1; i >= 0; i--)
                         {
-                            o.exploSlides[i].Disappear = true;
+                            o.exploSlices[i].Disappear = true;
                         }
                         o.Disappear = true;
                         o.IsAlive = false;
@@ -360,9 +360,9 @@ namespace WP7Harj02.GameObjects.Bosses
                     for (int x = Objects.enemyObjects[4].Count - 1; x >= 0; x--)
                     {
                         ExploSoul o = (ExploSoul)Objects.enemyObjects[4][x];
-                        for (int i = o.exploSlides.Count - 1; i >= 0; i--)
+                        for (int i = o.exploSlices.Count - 1; i >= 0; i--)
                         {
-                            o.exploSlides[i].Disappear = true;
+                            o.exploSlices[i].Disappear = true;
                         }
                         o.Disappear = true;
                         o.IsAlive = false;
@@ -731,9 +731,9 @@ namespace WP7Harj02.GameObjects.Bosses
                             {
                                 ExploSoul o = (ExploSoul)Objects.enemyObjects[4][x];
 
-                                for (int i = o.exploSlides.Count - 1; i >= 0; i--)
+                                for (int i = o.exploSlices.Count - 1; i >= 0; i--)
                                 {
-                                    o.exploSlides[i].Disappear = true;
+                                    o.exploSlices[i].Disappear = true;
                                 }
                                 o.Disappear = true;
                                 o.IsAlive = false;

@@ -56,7 +56,7 @@ namespace WP7Harj02.GameObjects.Enemies
 
         private bool shake;
 
-        public List<ExploSlices> exploSlides = new List<ExploSlices>();
+        public List<ExploSlices> exploSlices = new List<ExploSlices>();
 
         /// <summary>
         /// The trigger test adds the player's radius to this, so with pRadius 30 the enemy reacts
@@ -105,32 +105,32 @@ namespace WP7Harj02.GameObjects.Enemies
                 }
                 if (Disappear)
                 {
-                    // temp stays true only if no slice is still in its Disappear phase; each such
-                    // slice is advanced here, and the body waits for all of them.
-                    bool temp = true;
-                    if (exploSlides.Count != 0)
+                    // slicesDone stays true only if no slice is still in its Disappear phase; each
+                    // such slice is advanced here, and the body waits for all of them.
+                    bool slicesDone = true;
+                    if (exploSlices.Count != 0)
                     {
-                        for (int i = (exploSlides.Count - 1); i >= 0; i--)
+                        for (int i = (exploSlices.Count - 1); i >= 0; i--)
                         {
-                            if (exploSlides[i].Disappear)
+                            if (exploSlices[i].Disappear)
                             {
-                                exploSlides[i].Update(deltaTime);
-                                temp = false;
+                                exploSlices[i].Update(deltaTime);
+                                slicesDone = false;
                             }
                         }
                     }
                     else
                     {
-                        temp = true;
+                        slicesDone = true;
                     }
 
                     if (spawnController.AnimationHasEnded())
                     {
-                        if (temp)
+                        if (slicesDone)
                         {
-                            for (int i = (exploSlides.Count - 1); i >= 0; i--)
+                            for (int i = (exploSlices.Count - 1); i >= 0; i--)
                             {
-                                exploSlides.RemoveAt(i);
+                                exploSlices.RemoveAt(i);
                             }
                             Disappear = false;
                             IsFullyDestroyed = true;
@@ -164,7 +164,7 @@ namespace WP7Harj02.GameObjects.Enemies
                         }
                         break;
                     case ExploState.shake:
-                        Timer += (float)deltaTime;
+                        Timer += deltaTime;
                         // Strict comparison: the burst comes on the first frame where the
                         // accumulated time exceeds pumpUpTime.
                         if (Timer > pumpUpTime)
@@ -181,16 +181,16 @@ namespace WP7Harj02.GameObjects.Enemies
                             // left and right, then the two downward diagonals and straight down.
                             // The diagonal vectors such as (1, -1) are passed unnormalized, and
                             // each slice carries this enemy's dmg.
-                            exploSlides.Add(new ExploSlices(pos, new Vector2(0, -1), dmg));
-                            exploSlides.Add(new ExploSlices(pos, new Vector2(1, -1), dmg));
-                            exploSlides.Add(new ExploSlices(pos, new Vector2(-1, -1), dmg));
+                            exploSlices.Add(new ExploSlices(pos, new Vector2(0, -1), dmg));
+                            exploSlices.Add(new ExploSlices(pos, new Vector2(1, -1), dmg));
+                            exploSlices.Add(new ExploSlices(pos, new Vector2(-1, -1), dmg));
 
-                            exploSlides.Add(new ExploSlices(pos, new Vector2(-1, 0), dmg));
-                            exploSlides.Add(new ExploSlices(pos, new Vector2(1, 0), dmg));
+                            exploSlices.Add(new ExploSlices(pos, new Vector2(-1, 0), dmg));
+                            exploSlices.Add(new ExploSlices(pos, new Vector2(1, 0), dmg));
 
-                            exploSlides.Add(new ExploSlices(pos, new Vector2(1, 1), dmg));
-                            exploSlides.Add(new ExploSlices(pos, new Vector2(-1, 1), dmg));
-                            exploSlides.Add(new ExploSlices(pos, new Vector2(0, 1), dmg));
+                            exploSlices.Add(new ExploSlices(pos, new Vector2(1, 1), dmg));
+                            exploSlices.Add(new ExploSlices(pos, new Vector2(-1, 1), dmg));
+                            exploSlices.Add(new ExploSlices(pos, new Vector2(0, 1), dmg));
 
                             // From here Draw uses its dead branch, drawing the Boom animation and
                             // the slices instead of the live body.
@@ -200,20 +200,20 @@ namespace WP7Harj02.GameObjects.Enemies
                     case ExploState.explode:
                         // Runs backwards so RemoveAt never shifts an entry that has not been
                         // visited yet.
-                        for (int i = (exploSlides.Count - 1); i >= 0; i--)
+                        for (int i = (exploSlices.Count - 1); i >= 0; i--)
                         {
-                            if (exploSlides[i].IsAlive)
+                            if (exploSlices[i].IsAlive)
                             {
-                                exploSlides[i].Update(deltaTime);
+                                exploSlices[i].Update(deltaTime);
                             }
-                            else if (!exploSlides[i].IsAlive)
+                            else if (!exploSlices[i].IsAlive)
                             {
-                                exploSlides.RemoveAt(i);
+                                exploSlices.RemoveAt(i);
                             }
                         }
                         // Both conditions are needed, since slices can outlive the Boom animation
                         // and the animation can outlast the slices.
-                        if (exploSlides.Count == 0 && animController.AnimationHasEnded())
+                        if (exploSlices.Count == 0 && animController.AnimationHasEnded())
                         {
                             IsFullyDestroyed = true;
                         }
@@ -243,9 +243,9 @@ namespace WP7Harj02.GameObjects.Enemies
                 {
                     animController.Draw(spriteBatch, pos, 0.0f, 1.0f);
                 }
-                for (int i = (exploSlides.Count - 1); i >= 0; i--)
+                for (int i = (exploSlices.Count - 1); i >= 0; i--)
                 {
-                    exploSlides[i].Draw(spriteBatch, IsActive);
+                    exploSlices[i].Draw(spriteBatch, IsActive);
                 }
             }
 

@@ -97,23 +97,23 @@ namespace WP7Harj02.GameObjects.Enemies
                         break;
                     case GuardState.angry:
                         {
-                            Timer += (float)deltaTime;
+                            Timer += deltaTime;
                             // The direction is sampled only here, so the dash heads to where the
                             // player stood at the end of the one-second wind-up and does not track
                             // them afterwards.
                             if (angryTime <= Timer)
                             {
-                                Vector2 temp = new Vector2(pPos.X - pos.X, pPos.Y - pos.Y);
+                                Vector2 direction = new Vector2(pPos.X - pos.X, pPos.Y - pos.Y);
                                 // Skips the zero vector that occurs when the guard sits exactly on
                                 // the player, because it cannot be normalized; velocity then keeps
                                 // its previous value.
-                                if (-temp.X != 0 || -temp.Y != 0)
+                                if (-direction.X != 0 || -direction.Y != 0)
                                 {
-                                    temp.Normalize();
-                                    angle = (float)Math.Atan2(-temp.X, -temp.Y);
-                                    // Example: a player 300 units straight to the right gives temp
-                                    // (1, 0) after normalizing and velocity (500, 0).
-                                    velocity = temp * rageSpeed;
+                                    direction.Normalize();
+                                    angle = (float)Math.Atan2(-direction.X, -direction.Y);
+                                    // Example: a player 300 units straight to the right gives
+                                    // direction (1, 0) after normalizing and velocity (500, 0).
+                                    velocity = direction * rageSpeed;
                                 }
                                 Timer = 0;
 
@@ -125,7 +125,7 @@ namespace WP7Harj02.GameObjects.Enemies
                         }
                     case GuardState.rage: // Attack
                         {
-                            Timer += (float)deltaTime;
+                            Timer += deltaTime;
                             if (rageTime > Timer)
                             {
                                 // Solving collision problem between enemies while raging
@@ -187,7 +187,7 @@ namespace WP7Harj02.GameObjects.Enemies
                         }
                     case GuardState.coolDown:
                         {
-                            Timer += (float)deltaTime;
+                            Timer += deltaTime;
                             if (coolDownTime <= Timer)
                             {
                                 // A player still in range after cooldown skips calm and starts a
