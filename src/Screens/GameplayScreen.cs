@@ -377,22 +377,22 @@ namespace WP7Harj02.Screens
                             Rectangle p = layer.Objects[i].Bounds;
                             // phaseCount gives the number of rows, and each sEventsN property
                             // holds the nine '/'-separated integers of row N-1. With phaseCount 2,
-                            // sEvents1 and sEvents2 fill temp[0,*] and temp[1,*]. A property with
-                            // fewer than nine fields makes start[j] throw.
+                            // sEvents1 and sEvents2 fill sEvents[0,*] and sEvents[1,*]. A property
+                            // with fewer than nine fields makes fields[j] throw.
                             int phases = Convert.ToInt32(layer.Objects[i].Properties["phaseCount"].RawValue);
-                            int[,] temp = new int[phases, 9];
+                            int[,] sEvents = new int[phases, 9];
 
                             for (int k = 0; k < phases; k++)
                             {
-                                string[] start = layer.Objects[i].Properties["sEvents" + (k + 1)].RawValue.Split('/');
+                                string[] fields = layer.Objects[i].Properties["sEvents" + (k + 1)].RawValue.Split('/');
 
                                 for (int j = 0; j < 9; j++)
                                 {
-                                    temp[k, j] = Convert.ToInt32(start[j]);
+                                    sEvents[k, j] = Convert.ToInt32(fields[j]);
                                 }
                             }
 
-                            Objects.spawnerObjects.Add(new Spawner(new Rectangle(p.X, p.Y, p.Width, p.Height), temp));
+                            Objects.spawnerObjects.Add(new Spawner(new Rectangle(p.X, p.Y, p.Width, p.Height), sEvents));
                             break;
                         }
                 }
@@ -468,21 +468,21 @@ namespace WP7Harj02.Screens
             AudioPlayer.LoadMusic(map.Properties["Song"].RawValue, content);
             AudioPlayer.PlayCrowdApplause(false);
             
-            string asd = map.Properties["Background"].RawValue;
+            string textureName = map.Properties["Background"].RawValue;
             // A texture is reloaded only when its name differs from the one last loaded, so
             // consecutive levels that share an image keep the existing texture. The background
             // goes through the JPG loader and the foreground through the plain one.
-            if (oldBG != asd)
+            if (oldBG != textureName)
             {
-                oldBG = asd;
-                background = Tools.LoadTextureStreamJPG(graphics.GraphicsDevice, "textures/" + asd);
+                oldBG = textureName;
+                background = Tools.LoadTextureStreamJPG(graphics.GraphicsDevice, "textures/" + textureName);
             }
 
-            asd = map.Properties["Foreground"].RawValue;
-            if (oldFG != asd)
+            textureName = map.Properties["Foreground"].RawValue;
+            if (oldFG != textureName)
             {
-                oldFG = asd;
-                foreground = Tools.LoadTextureStream(graphics.GraphicsDevice, "textures/" + asd);
+                oldFG = textureName;
+                foreground = Tools.LoadTextureStream(graphics.GraphicsDevice, "textures/" + textureName);
             }
             
             // Each of s1 to s4 holds four '/'-separated millisecond values for one static trap
@@ -603,15 +603,14 @@ namespace WP7Harj02.Screens
 
                 for (int i = 0; i < storyCount; i++)
                 {
-                    string[] start = map.Properties["Story" + (i + 1).ToString()].RawValue.Split('/');
-                    bStory[i] = start;
+                    bStory[i] = map.Properties["Story" + (i + 1).ToString()].RawValue.Split('/');
                 }
             }
                     
             // World size follows from the tile grid at 64 pixels per tile, so a 100 by 50 map
             // gives 6400 by 3200.
-            areaWidth = 64 * walls.GetLength(0);
-            areaHeight = 64 * walls.GetLength(1);
+            areaWidth = tileSize * walls.GetLength(0);
+            areaHeight = tileSize * walls.GetLength(1);
 
             Camera.WorldRect = new Rectangle(0, 0, areaWidth, areaHeight);
 
@@ -700,19 +699,19 @@ namespace WP7Harj02.Screens
                         {
                             Rectangle p = layer.Objects[i].Bounds;
                             int phases = Convert.ToInt32(layer.Objects[i].Properties["phaseCount"].RawValue);
-                            int[,] temp = new int[phases, 9];
+                            int[,] sEvents = new int[phases, 9];
 
                             for (int k = 0; k < phases; k++)
                             {
-                                string[] start = layer.Objects[i].Properties["sEvents" + (k + 1)].RawValue.Split('/');
+                                string[] fields = layer.Objects[i].Properties["sEvents" + (k + 1)].RawValue.Split('/');
 
                                 for (int j = 0; j < 9; j++)
                                 {
-                                    temp[k, j] = Convert.ToInt32(start[j]);
+                                    sEvents[k, j] = Convert.ToInt32(fields[j]);
                                 }
                             }
 
-                            Objects.spawnerObjects.Add(new Spawner(new Rectangle(p.X, p.Y, p.Width, p.Height), temp));
+                            Objects.spawnerObjects.Add(new Spawner(new Rectangle(p.X, p.Y, p.Width, p.Height), sEvents));
                             break;
                         }
                 }
@@ -800,7 +799,7 @@ namespace WP7Harj02.Screens
             // The camera is set up again after LoadLevel so its world bounds match the new map's
             // tile grid.
             Camera.Initialize(viewport);
-            Camera.WorldRect = new Rectangle(0, 0, walls.GetLength(0) * 64, walls.GetLength(1) * 64);
+            Camera.WorldRect = new Rectangle(0, 0, walls.GetLength(0) * tileSize, walls.GetLength(1) * tileSize);
             Camera.Viewport = new Rectangle(0, 0, screenWidth, screenHeight);
         }
 
@@ -1278,7 +1277,7 @@ namespace WP7Harj02.Screens
                     {
                         if (dTrapStates[i] == 0)
                         {
-                            Tile.SetTrap(i + 1, (int)ball.Pos.X / 64, (int)ball.Pos.Y/64,
+                            Tile.SetTrap(i + 1, (int)ball.Pos.X / tileSize, (int)ball.Pos.Y/tileSize,
                                 patterns[Tools.rnd.Next(0, patterns.Count)], collLayer);
 
                             trapTimer = (Tools.rnd.Next(100)/100f) * 
@@ -1420,10 +1419,10 @@ namespace WP7Harj02.Screens
 
             // Edges are clamped to the last tile's left or top edge, (tiles - 1) * 64, and
             // truncated to whole pixels; these values also bound the tile loop below.
-            camX = (int)MathHelper.Clamp(camX, 0, (walls.GetLength(0) - 1) * 64);
-            camMaxX = (int)MathHelper.Clamp(camMaxX, 0, (walls.GetLength(0) - 1) * 64);
-            camY = (int)MathHelper.Clamp(camY, 0, (walls.GetLength(1) - 1) * 64);
-            camMaxY = (int)MathHelper.Clamp(camMaxY, 0, (walls.GetLength(1) - 1) * 64);
+            camX = (int)MathHelper.Clamp(camX, 0, (walls.GetLength(0) - 1) * tileSize);
+            camMaxX = (int)MathHelper.Clamp(camMaxX, 0, (walls.GetLength(0) - 1) * tileSize);
+            camY = (int)MathHelper.Clamp(camY, 0, (walls.GetLength(1) - 1) * tileSize);
+            camMaxY = (int)MathHelper.Clamp(camMaxY, 0, (walls.GetLength(1) - 1) * tileSize);
 
             // The background copies the visible part of its texture shifted 64 pixels up and left
             // in texture space and draws it 2 pixels larger than the visible span; the foreground
@@ -1438,25 +1437,25 @@ namespace WP7Harj02.Screens
             {
                 if (dynamicTrapsOn || staticTrapsOn)
                 {
-                    for (int i = (int)camX / 64; i <= (int)camMaxX / 64; i++)
+                    for (int i = (int)camX / tileSize; i <= (int)camMaxX / tileSize; i++)
                     {
-                        for (int j = (int)camY / 64; j < (int)camMaxY / 64 + 1; j++)
+                        for (int j = (int)camY / tileSize; j < (int)camMaxY / tileSize + 1; j++)
                         {
                             if (i >= 0 && j >= 0 && i < walls.GetLength(0) && j <= walls.GetLength(1))
                             {
                                 // Tile.Draw returns which trap animation to overlay: above 10
-                                // picks static slot attempt - 11 (11 to 14 give 0 to 3), 1 to 10
-                                // picks dynamic slot attempt - 1, and 0 or less draws nothing. The
+                                // picks static slot trap - 11 (11 to 14 give 0 to 3), 1 to 10
+                                // picks dynamic slot trap - 1, and 0 or less draws nothing. The
                                 // overlay is centred on the tile, so tile (2, 3) gets (160, 224).
-                                int attempt = collLayer.Tiles[i, j].Draw(sb, i, j);
-                                if (attempt > 10)
+                                int trap = collLayer.Tiles[i, j].Draw(sb, i, j);
+                                if (trap > 10)
                                 {
-                                    staticTrapAnim[attempt - 11].Draw(sb, new Vector2((float)i + 0.5f, (float)j + 0.5f) * 64,
+                                    staticTrapAnim[trap - 11].Draw(sb, new Vector2(i + 0.5f, j + 0.5f) * tileSize,
                                         0f, 1f);
                                 }
-                                else if (attempt > 0)
+                                else if (trap > 0)
                                 {
-                                    dynamicTrapAnim[attempt - 1].Draw(sb, new Vector2((float)i + 0.5f, (float)j + 0.5f) * 64,
+                                    dynamicTrapAnim[trap - 1].Draw(sb, new Vector2(i + 0.5f, j + 0.5f) * tileSize,
                                         0f, 1f);
                                 }
                             }
