@@ -374,7 +374,7 @@ namespace WP7Harj02
             // --------------------------- SPAWNER
             for (int i = spawnerObjects.Count - 1; i >= 0; i--)
             {
-                if (GameplayScreen.currSouls >= 40 || GameplayScreen.remSouls <= 0)
+                if (GameplayScreen.currSouls >= GameplayScreen.maxSouls || GameplayScreen.remSouls <= 0)
                 {
                     return;
                 }

@@ -61,7 +61,7 @@ namespace WP7Harj02
         {
             if (SpawnEvents.Count == 0) return;
             if (!Active) return;
-            IncrementTiemers(deltaTime);
+            IncrementTimers(deltaTime);
 
             if (spawnTimer < 0) // Spawn
             {
@@ -160,7 +160,7 @@ namespace WP7Harj02
         /// one. A fresh interval is drawn at that point, so the new phase's first spawn waits a
         /// full interval. Between windows nothing changes.
         /// </summary>
-        private void IncrementTiemers(float elapsedTime)
+        private void IncrementTimers(float elapsedTime)
         {
             //Checks if spawner is allowed spawn enemies
             if (Screens.GameplayScreen.TotalGameTime > (int)SpawnEvents[phaseIndex].GetValue(0) &&

@@ -46,7 +46,7 @@ namespace WP7Harj02.Screens
             if (doneFading) { return; }
             // ElapsedGameTime ticks are 100-nanosecond units, so dividing by ten million gives
             // seconds.
-            float deltaTime = (float)gameTime.ElapsedGameTime.Ticks / 10000000.0f;
+            float deltaTime = gameTime.ElapsedGameTime.Ticks / 10000000.0f;
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
 
             // Removal happens on the first update after fadeTime reaches zero or below; doneFading
