@@ -45,9 +45,9 @@ namespace WP7Harj02
                 Texture2D sheetTex = Tools.LoadTextureStream(graphics, @"textures/" + file);
                 sheetList.Add(sheetTex);
             }
-            IEnumerable<XElement> animations1 = xdoc.Document.Descendants(XName.Get("Animation"));
+            IEnumerable<XElement> animationElements = xdoc.Document.Descendants(XName.Get("Animation"));
             animationsList = new List<Animation>();
-            foreach (XElement animation in animations1)
+            foreach (XElement animation in animationElements)
             {
                 List<Frame> framesList_temp;
 
