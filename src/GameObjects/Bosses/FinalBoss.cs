@@ -421,7 +421,7 @@ namespace WP7Harj02.GameObjects.Bosses
                     Vector2 direction = new Vector2(cTarget.X - pos.X, cTarget.Y - pos.Y);
                     // Skips Normalize when the boss is exactly on the target, so a zero vector
                     // never becomes NaN; the previous velocity is kept instead.
-                    if (-direction.X != 0 || -direction.Y != 0)
+                    if (direction.X != 0 || direction.Y != 0)
                     {
                         direction.Normalize();
                         angle = (float)Math.Atan2(-direction.X, -direction.Y);
@@ -456,7 +456,7 @@ namespace WP7Harj02.GameObjects.Bosses
 
 
                         Vector2 direction = new Vector2(pPos.X - pos.X, pPos.Y - pos.Y);
-                        if (-direction.X != 0 || -direction.Y != 0)
+                        if (direction.X != 0 || direction.Y != 0)
                         {
                             direction.Normalize();
                             angle = (float)Math.Atan2(-direction.X, -direction.Y);

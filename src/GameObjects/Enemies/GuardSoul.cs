@@ -107,7 +107,7 @@ namespace WP7Harj02.GameObjects.Enemies
                                 // Skips the zero vector that occurs when the guard sits exactly on
                                 // the player, because it cannot be normalized; velocity then keeps
                                 // its previous value.
-                                if (-direction.X != 0 || -direction.Y != 0)
+                                if (direction.X != 0 || direction.Y != 0)
                                 {
                                     direction.Normalize();
                                     angle = (float)Math.Atan2(-direction.X, -direction.Y);
